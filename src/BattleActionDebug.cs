@@ -30,6 +30,7 @@ public class BattleActionDebug : MonoBehaviour
     void Awake()
     {
         ResourcesComponent resourcesComponent = Game.Scene.AddComponent<ResourcesComponent>();
+        Game.Scene.AddComponent<TimerComponent>();
 
         resourcesComponent.LoadBundle(abName);
         ResMap.Init();
