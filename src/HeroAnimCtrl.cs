@@ -324,7 +324,7 @@ public class HeroAnimCtrl
             //优先取配置的击打骨骼位置
             if (enemyBones.Length > 0 && !string.IsNullOrEmpty(enemyBones[0]))
             {
-                tarPos = target._spineUiCtr.GetBonePosition(enemyBones[0]);
+                tarPos = _heroTrans.parent.InverseTransformPoint(target._spineUiCtr.GetBonePosition(enemyBones[0]));
             }
 
             // The offset keeps the hero on its own side. An attacker on the left gets -1, so with
@@ -679,9 +679,10 @@ public class HeroAnimCtrl
 
     private void Back()
     {
-        // Restores normal speed, stops any shake, and walks back to the constructor position
-        // before looping standby.
+        // Restores normal speed, stops any flight or shake, and walks back to the constructor
+        // position before looping standby.
         _spineUiCtr.TimeScale = 1f;
+        _flyTweener?.Kill();
         _flyTweener = null;
         _shakeTweener?.Kill();
         _shakeTweener = null;

@@ -94,6 +94,8 @@ public class BattleTests
     [Fact]
     public void MeleeMovesHitsAndComesBack()
     {
+        // The bone is found in world space and the move is local, so the root is moved off zero.
+        Do("move Battle 100 50");
         Ready("panel0", "1001");
         Attack("panel0", "1");
         Do("run 0.2");
@@ -205,6 +207,19 @@ public class BattleTests
         }
         Assert.InRange(peak, 190, 200);
         Assert.Equal(0, Scenes.Find("monster").localPosition.y, 3);
+    }
+
+    [Fact]
+    public void ADelayedBackDuringAKnockUpStopsTheFlight()
+    {
+        Ready("panel0", "1001");
+        Ready("panel1", "1001");
+        Do("pick panel0/Action attack", "slide panel0/TimeSlider 0.5");
+        Attack("panel0", "1");
+        Attack("panel1", "2");
+        Do("run 1.2");
+        Assert.Equal(new Vector3(300, 0), Scenes.Find("monster").localPosition);
+        Assert.Equal("standby", Clip("monster"));
     }
 
     [Fact]
