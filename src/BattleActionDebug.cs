@@ -105,10 +105,10 @@ public class BattleActionDebug : MonoBehaviour
     {
         if(attackQueue.Count > 0 && empty)
         {
-            var kv = attackQueue.Dequeue();
+            var hero = attackQueue.Dequeue();
             empty = false;
-            waitTime = kv.attackTime; 
-            kv.heroAnimCtrl?.DoAttack(kv.cardConfig, AttackTarget);
+            waitTime = hero.attackTime; 
+            hero.heroAnimCtrl?.DoAttack(hero.cardConfig, AttackTarget);
             StartCoroutine(CountDown());
         }
     }
@@ -198,8 +198,8 @@ public class HeroCtrl
         heroAnimCtrl.InitHero(id);
 
         animNames.Clear();
-        var cur = heroAnimCtrl._spineUiCtr.anims;
-        foreach(var v in cur)
+        var anims = heroAnimCtrl._spineUiCtr.anims;
+        foreach(var v in anims)
         {
             if(v.Duration > 0)
                 animNames.Add(v.Name);
@@ -217,8 +217,8 @@ public class HeroCtrl
     private float GetSpineAnimDuration(string name)
     {
         if (heroAnimCtrl == null) return 0;
-        var cur = heroAnimCtrl._spineUiCtr.anims; 
-        foreach (var v in cur)
+        var anims = heroAnimCtrl._spineUiCtr.anims; 
+        foreach (var v in anims)
         {
             if (v.Name.Equals(name))
                 return v.Duration;
