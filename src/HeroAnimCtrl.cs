@@ -188,8 +188,8 @@ public class HeroAnimCtrl
     {
         var aec = TableDataHelper.GetActionEffect(cardConfig.ActionEffects.ToInt32(),heroId);
         var animName = aec.Action;
-        var delta = _animationData.IsContainsAnimData(animName);
-        if (!delta)
+        var hasAnimData = _animationData.IsContainsAnimData(animName);
+        if (!hasAnimData)
         {
             Log.Debug(animName + "无配置,检查HeroModel表中动作配置情况");
             this.PlayAnim(animName);
@@ -224,12 +224,12 @@ public class HeroAnimCtrl
         //技能卡片
         else
         {
-            var aec2 = TableDataHelper.GetActionEffect(cardConfig.Group, heroId);
-            if (aec2 != null)
+            var groupAec = TableDataHelper.GetActionEffect(cardConfig.Group, heroId);
+            if (groupAec != null)
             {
-                effectId = aec2.AttackEffect;
-                hitEffect = aec2.HitEffect; 
-                bullet = aec2.Bullet;
+                effectId = groupAec.AttackEffect;
+                hitEffect = groupAec.HitEffect; 
+                bullet = groupAec.Bullet;
             }
         }
         
@@ -389,7 +389,7 @@ public class HeroAnimCtrl
             // Declared per hit event, so each bullet triggers the target reaction at most once
             // even if its arrival callback runs again.
             bool isCalledCallBack = false;
-            OneBullet GetBulletEndPos()
+            OneBullet SpawnBullet()
             {
                 // Bullets start at the "dandao" bone and are rotated toward the aim point.
                 var bonePos = _spineUiCtr.GetBonePosition("dandao");
@@ -406,7 +406,7 @@ public class HeroAnimCtrl
                 return ob;
             }
                         
-            ob = GetBulletEndPos();
+            ob = SpawnBullet();
                 
             ob?.StartMove(targetPos, _shootSpeed, () =>
             {
@@ -417,11 +417,8 @@ public class HeroAnimCtrl
                 }
                 
                 multiIndex++;
-                var heroDir = _heroSpineDir;
-                var tarDir = target._heroSpineDir;
-                        
                 //多段伤害判断
-                var finalDir = heroDir * tarDir;
+                var finalDir = _heroSpineDir * target._heroSpineDir;
                 var finalDirAngle = _animationData.GetHitEffectRotation(animName, multiIndex);
                 var ace = TableDataHelper.GetEffectConfigById(hitEffectId.ToInt32());
                 var aceName = ace.AnimationName;
@@ -655,15 +652,15 @@ public class HeroAnimCtrl
 
     private void StandUp()
     {
-        var moveBackAnimName = "stand_up";
+        var standUpAnimName = "stand_up";
         // Skeletons without a stand_up clip go straight back.
-        if (!_spineUiCtr.HaveAnimation(moveBackAnimName))
+        if (!_spineUiCtr.HaveAnimation(standUpAnimName))
         {
             AfterStandUp();
             return;
         }
-        PlayAnim(moveBackAnimName);
-        SetOnComplete(moveBackAnimName, AfterStandUp);
+        PlayAnim(standUpAnimName);
+        SetOnComplete(standUpAnimName, AfterStandUp);
         return;
 
         void AfterStandUp()
